@@ -130,11 +130,11 @@ public class SaveState
                 player.room.game.manager?.sideProcesses?.Remove(player.room.game.arenaOverlay);
                 player.room.game.arenaOverlay = null;
 
-                if(player.room.game.session is ArenaGameSession)
+                if(player.room.game.session is ArenaGameSession session)
                 {
-                    (player.room.game.session as ArenaGameSession).sessionEnded = false;
-                    (player.room.game.session as ArenaGameSession).challengeCompleted = false;
-                    (player.room.game.session as ArenaGameSession).endSessionCounter = -1;
+                    session.sessionEnded = false;
+                    session.challengeCompleted = false;
+                    session.endSessionCounter = -1;
                 }
             }
         }
