@@ -26,8 +26,6 @@ public class Mod : BaseUnityPlugin
 
     private static void RainWorldOnModsInitHook(On.RainWorld.orig_OnModsInit orig, RainWorld self)
     {
-        // The game's own update runs first, so a restore below overrides whatever position and
-        // state that frame produced.
         orig(self);
 
         // OnModsInit can fire more than once, so the flag keeps the hook and the options page from
@@ -50,6 +48,8 @@ public class Mod : BaseUnityPlugin
     }
     private static void Player_Update(On.Player.orig_Update orig, Player self, bool eu)
     {
+        // The game's own update runs first, so a restore below overrides whatever position and
+        // state that frame produced.
         orig(self, eu);
 
         try
